@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component, used only as a marker on objects.
+/// </summary>
+public class Blank : MonoBehaviour {
+}

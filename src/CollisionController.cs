@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no behaviour yet.
+/// </summary>
+public class CollisionController : MonoBehaviour {
+    void Start() {
+    
+    }
+}

@@ -1,0 +1,31 @@
+using UnityEngine;
+using System.Collections;
+
+public class KillZone : MonoBehaviour
+{
+
+    public float killDelay = 1.0f;
+
+    void OnTriggerStay(Collider collider)
+    {
+        // The targetFinder collider is skipped so that only real body parts start the kill.
+        if (collider.transform.root.name.Contains("Player") && collider.transform.name != "targetFinder")
+        {
+            Health target = collider.transform.root.GetComponent<Health>();
+            // A new coroutine starts on every physics step the player stays inside, so several
+            // kills can be queued.
+            StartCoroutine(KillPlayer(target));
+        }
+    }
+
+    IEnumerator KillPlayer(Health target)
+    {
+        yield return new WaitForSeconds(killDelay);
+        target.canDie = true;
+        // Called three times so the first drops health below zero and later calls land while the
+        // death is processed.
+        target.TakeDamage(null, 100000000, true);
+        target.TakeDamage(null, 100000000, true);
+        target.TakeDamage(null, 100000000, true);
+    }
+}
