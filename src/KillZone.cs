@@ -11,21 +11,21 @@ public class KillZone : MonoBehaviour
         // The targetFinder collider is skipped so that only real body parts start the kill.
         if (collider.transform.root.name.Contains("Player") && collider.transform.name != "targetFinder")
         {
-            Health target = collider.transform.root.GetComponent<Health>();
+            CharacterHealth target = collider.transform.root.GetComponent<CharacterHealth>();
             // A new coroutine starts on every physics step the player stays inside, so several
             // kills can be queued.
             StartCoroutine(KillPlayer(target));
         }
     }
 
-    IEnumerator KillPlayer(Health target)
+    IEnumerator KillPlayer(CharacterHealth target)
     {
         yield return new WaitForSeconds(killDelay);
         target.canDie = true;
         // Called three times so the first drops health below zero and later calls land while the
         // death is processed.
-        target.TakeDamage(null, 100000000, true);
-        target.TakeDamage(null, 100000000, true);
-        target.TakeDamage(null, 100000000, true);
+        target.TakeDamage(100000000, true);
+        target.TakeDamage(100000000, true);
+        target.TakeDamage(100000000, true);
     }
 }

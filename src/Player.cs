@@ -149,16 +149,17 @@ public class Player : MonoBehaviour {
 				jumpReset = 0;
 			}
 			
-			if (state == State.Dead) {
-				tag = "Untagged";
-			}
-			
 		} else {
-			Health health = gameObject.GetComponent<Health>();
+			CharacterHealth health = gameObject.GetComponent<CharacterHealth>();
 			health.canDie = true;
 			health.dead = true;
 			health.health = 0;
 			state = State.Dead;
+		}
+		
+		if (state == State.Dead) {
+			if (tag == "Player") GameObject.FindWithTag("Scene Manager").GetComponent<SceneManager>().score[player]--;
+			tag = "Untagged";
 		}
 		
 		// Force ramps back at force/8 per second, so from 0 it takes 8 seconds to reach full force

@@ -51,6 +51,7 @@ public class SceneManager : MonoBehaviour {
 		
 		if (Input.GetKeyDown(KeyCode.M)) {
 			muteMusic = !muteMusic;
+			music.mute = muteMusic;
 		}
 		
 		if (level == "Menu") {
