@@ -158,7 +158,8 @@ public class Player : MonoBehaviour {
 		}
 		
 		if (state == State.Dead) {
-			if (tag == "Player") GameObject.FindWithTag("Scene Manager").GetComponent<SceneManager>().score[player]--;
+			SceneManager sceneManager = GameObject.FindWithTag("Scene Manager").GetComponent<SceneManager>();
+			if (tag == "Player" && player < sceneManager.totalPlayers && sceneManager.score[player] > 0) sceneManager.score[player]--;
 			tag = "Untagged";
 		}
 		

@@ -115,7 +115,8 @@ namespace UnityEngine
 		// Clears the world, for a fresh start.
 		public static void Reset()
 		{
-			objects.Clear(); scenes.Clear(); invokes.Clear(); coroutines.Clear(); destroys.Clear();
+			foreach (GameObject go in objects.ToArray()) DestroyNow(go);
+			scenes.Clear(); invokes.Clear(); coroutines.Clear(); destroys.Clear();
 			levelToLoad = null; quit = false; fixedTime = 0; hovered = pressed = null;
 			Application.loadedLevel = -1; Application.loadedLevelName = "";
 			Time.Reset(); Physics.Reset();
@@ -419,7 +420,8 @@ namespace UnityEngine
 			if (position.HasValue) copy.transform.position = position.Value;
 			if (rotation.HasValue) copy.transform.rotation = rotation.Value;
 			loading = wasLoading;
-			AwakeAll();
+			foreach (var (from, to) in pairs)
+				if (to is MonoBehaviour) TryAwake((MonoBehaviour)to);
 			return copy;
 		}
 
