@@ -74,6 +74,87 @@ public static partial class Scenes
 		crate.AddComponent<Rigidbody>();
 	}
 
+	// A ragdoll laid out as PlayerController and MobController look it up: every part under "skin",
+	// each with its own body and the relay that passes its contacts to the root.
+	static GameObject SkinRagdoll<Relay>(string name, float x, float z, GameObject healthBar) where Relay : Component
+	{
+		GameObject root = Make(name, x, 0, z);
+		Transform skin = Make("skin", x, 0, z, root.transform).transform;
+		skin.gameObject.AddComponent<Renderer>();
+		string[] names = { "head", "torso_upper", "torso_lower", "left_arm_upper", "left_arm_lower", "left_arm_lower_hand", "left_arm_lower_fingers",
+			"right_arm_upper", "right_arm_lower", "right_arm_lower_hand", "right_arm_lower_fingers", "left_leg_upper", "left_leg_lower", "right_leg_upper", "right_leg_lower" };
+		float[,] at = { { 0, 1.9f }, { 0, 1.45f }, { 0, 1.05f }, { -0.4f, 1.5f }, { -0.4f, 1.15f }, { -0.4f, 0.9f }, { -0.4f, 0.78f },
+			{ 0.4f, 1.5f }, { 0.4f, 1.15f }, { 0.4f, 0.9f }, { 0.4f, 0.78f }, { -0.12f, 0.65f }, { -0.12f, 0.25f }, { 0.12f, 0.65f }, { 0.12f, 0.25f } };
+		for (int i = 0; i < names.Length; i++) {
+			float size = i == 0 ? 0.35f : i < 3 ? 0.45f : 0.12f;
+			GameObject part = Part(names[i], skin, x + at[i, 0], at[i, 1], z, size, i > 2 && !names[i].Contains("hand") && !names[i].Contains("fingers") ? 0.35f : size, size, "Untagged");
+			part.rigidbody.isKinematic = false;
+			part.AddComponent<Relay>();
+		}
+		GameObject ball = Make("ball", x, 0.15f, z);
+		ball.transform.localScale = new Vector3(0.4f, 0.4f, 0.4f);
+		ball.transform.parent = skin;
+		ball.AddComponent<Renderer>();
+		ball.AddComponent<SphereCollider>();
+		ball.AddComponent<Rigidbody>();
+		ball.AddComponent<Relay>();
+		skin.Find("head").tag = "Target";
+		return root;
+	}
+
+	static GameObject HealthBarPrefab()
+	{
+		GameObject bar = Make("Health Bar", 0, 0, 0);
+		bar.AddComponent<Renderer>();
+		bar.SetActive(false);
+		return bar;
+	}
+
+	// The level of PlayerController.cs: three fighters, a mob, targets and a pool; the camera is
+	// OldCameraController with a trigger zone, or CameraController ("Brawl Follow").
+	static void Brawl(bool follow)
+	{
+		Camera camera = MainCamera(0, 4, -8);
+		if (follow) {
+			CameraController controller = camera.gameObject.AddComponent<CameraController>();
+			controller.offset = new Vector3(0, 6, -10);
+			controller.follow = true;
+		}
+		else {
+			camera.gameObject.AddComponent<OldCameraController>().offset = new Vector3(0, 6, -10);
+			GameObject zone = Block("Camera Zone", 10, 1, 0, 4, 4, 4);
+			zone.collider.isTrigger = true;
+			OldCameraTriggerZone trigger = zone.AddComponent<OldCameraTriggerZone>();
+			trigger.offset = new Vector3(0, 3, -5);
+			trigger.zoom = 2;
+		}
+		Ground();
+		GameObject pool = Block("Pool", -8, 0.25f, -6, 4, 0.5f, 4);
+		pool.tag = "Water";
+		pool.collider.isTrigger = true;
+		GameObject healthBar = HealthBarPrefab();
+		for (int i = 0; i < 3; i++) {
+			GameObject fighter = SkinRagdoll<CollisionCheck>("Brawler " + i, i * 4 - 2, 0, healthBar);
+			fighter.tag = "Player";
+			PlayerController controller = fighter.AddComponent<PlayerController>();
+			controller.playerNumber = i;
+			controller.healthBarPrefab = healthBar;
+			controller.hurtSound = Clip("hurt", 0.3f);
+			foreach (string foot in new[] { "left_leg_lower", "right_leg_lower" }) fighter.transform.Find("skin/" + foot).gameObject.AddComponent<GroundCheck>();
+			foreach (string hand in new[] { "left_arm_lower_hand", "left_arm_lower_fingers", "right_arm_lower_hand", "right_arm_lower_fingers" })
+				fighter.transform.Find("skin/" + hand).gameObject.AddComponent<Grab>();
+		}
+		GameObject mob = SkinRagdoll<MobCollisionCheck>("Mob", 0, -3, healthBar);
+		mob.tag = "Mob";
+		GameObject agent = Make("agent", 0, 1.45f, -3, mob.transform);
+		agent.AddComponent<NavMeshAgent>();
+		agent.AddComponent<MobAgentController>();
+		MobController mobController = mob.AddComponent<MobController>();
+		mobController.mobNumber = 1;
+		mobController.healthBarPrefab = healthBar;
+		Block("Dummy", -2, 1.4f, 1.5f, 0.5f, 0.5f, 0.5f).tag = "Target";
+		Block("Post", 2, 1, 4, 0.3f, 2, 0.3f).tag = "Target";
+	}
+
 	static void Story() { }
-	static void Brawl(bool follow) { }
 }

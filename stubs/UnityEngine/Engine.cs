@@ -56,7 +56,7 @@ namespace UnityEngine
 		internal static Dictionary<string, float> axes = new Dictionary<string, float>();
 		internal static HashSet<string> buttonsDown = new HashSet<string>();
 		internal static bool mouseDown;
-		internal static int pads = 2;
+		internal static int pads = 3;
 
 		static string Name(KeyCode key)
 		{
@@ -122,7 +122,7 @@ namespace UnityEngine
 			Time.Reset(); Physics.Reset();
 			Random.generator = new System.Random(1);
 			Input.held.Clear(); Input.down.Clear(); Input.tapped.Clear(); Input.axes.Clear(); Input.buttonsDown.Clear();
-			Input.mouseDown = false; Input.pads = 2; Input.mousePosition = Vector3.zero;
+			Input.mouseDown = false; Input.pads = 3; Input.mousePosition = Vector3.zero;
 		}
 
 		public static void AddScene(string name, Action build) { scenes.Add(new Scene { name = name, build = build }); }
