@@ -21,7 +21,8 @@ public static partial class Scenes
 		root.AddComponent<Renderer>();
 		Transform hips = Part("hips", root.transform, x, 1, z, 0.4f, 0.2f, 0.3f, "Body Part").transform;
 		Transform chest = Part("chest", hips, x, 1.4f, z, 0.5f, 0.5f, 0.3f, "Body Part").transform;
-		Part("head", chest, x, 1.9f, z, 0.35f, 0.35f, 0.35f, "Body Part (Weak Point)");
+		Transform head = Part("head", chest, x, 1.9f, z, 0.35f, 0.35f, 0.35f, "Body Part (Weak Point)").transform;
+		Make("eyes", x, 1.95f, z + 0.15f, head).AddComponent<Renderer>();
 		foreach (string side in new[] { "left", "right" }) {
 			float sx = side == "left" ? x - 0.4f : x + 0.4f;
 			Transform arm = Part(side + "Arm", chest, sx, 1.5f, z, 0.15f, 0.3f, 0.15f, "Body Part").transform;
@@ -152,9 +153,159 @@ public static partial class Scenes
 		MobController mobController = mob.AddComponent<MobController>();
 		mobController.mobNumber = 1;
 		mobController.healthBarPrefab = healthBar;
+		Make("Wind", 0, 6, 0).AddComponent<Wind>();
+		Wind wind = Engine.Find("Wind").GetComponent<Wind>();
+		wind.windDirection = new Vector3(1, 0, 0);
+		wind.min = 1;
+		wind.max = 3;
+		wind.triggerDelay = 2;
+		for (int i = 0; i < 3; i++) {
+			GameObject blade = Trigger("Grass", 12 + i * 0.5f, 0.5f, 4, 0.1f, 1, 0.1f);
+			blade.AddComponent<Rigidbody>();
+			blade.AddComponent<Grass>();
+		}
 		Block("Dummy", -2, 1.4f, 1.5f, 0.5f, 0.5f, 0.5f).tag = "Target";
 		Block("Post", 2, 1, 4, 0.3f, 2, 0.3f).tag = "Target";
 	}
 
-	static void Story() { }
+	static void AllParts(Transform parent, System.Collections.Generic.List<Transform> into)
+	{
+		foreach (string name in new[] { "hips", "chest", "head", "stomach", "groin", "ball", "targetFinder", "leftArm", "leftForarm", "leftHand", "leftThigh", "leftLeg", "rightArm", "rightForarm", "rightHand", "rightThigh", "rightLeg" }) {
+			Transform part = Find(parent, name);
+			if (part != null) into.Add(part);
+		}
+	}
+
+	static Transform Find(Transform parent, string name)
+	{
+		if (parent.name == name) return parent;
+		foreach (string path in new[] { "hips", "hips/chest", "hips/chest/leftArm", "hips/chest/leftArm/leftForarm", "hips/chest/rightArm", "hips/chest/rightArm/rightForarm", "hips/leftThigh", "hips/rightThigh" }) {
+			Transform under = parent.Find(path);
+			Transform found = under == null ? null : under.Find(name);
+			if (found != null) return found;
+		}
+		return parent.Find(name);
+	}
+
+	// A character of the newest generation. A scene's characters have their parts tagged "Target"
+	// for FemurSceneManager to sort; a prefab's come sorted.
+	static GameObject Character(string name, int player, float x, float z, bool prefab)
+	{
+		GameObject root = Ragdoll(name, x, z, true);
+		var parts = new System.Collections.Generic.List<Transform>();
+		AllParts(root.transform, parts);
+		foreach (Transform part in parts) {
+			if (part.name == "targetFinder") continue;
+			part.gameObject.AddComponent<CharacterCollision>();
+			if (!prefab && part.name != "ball") part.tag = "Target";
+		}
+		CharacterIdentity identity = root.AddComponent<CharacterIdentity>();
+		identity.player = player;
+		identity.actorColor = colours[player];
+		root.AddComponent<CharacterPlayer>();
+		root.AddComponent<CharacterPhysics>();
+		root.AddComponent<CharacterHealth>();
+		Find(root.transform, "targetFinder").gameObject.AddComponent<CharacterTargeting>();
+		if (prefab) root.SetActive(false);
+		return root;
+	}
+
+	// A plain model as FemurCreateCharacter finds it: parts with renderers only, and a target finder.
+	static void Model(float x, float z)
+	{
+		GameObject model = Make("Model", x, 0, z);
+		model.AddComponent<Renderer>();
+		Transform hips = Shape("hips", model.transform, x, 1, z);
+		Transform chest = Shape("chest", hips, x, 1.4f, z);
+		Shape("eyes", Shape("head", chest, x, 1.9f, z), x, 1.95f, z + 0.15f);
+		Shape("stomach", chest, x, 1.1f, z + 0.1f);
+		Shape("groin", hips, x, 0.85f, z + 0.1f);
+		foreach (string side in new[] { "left", "right" }) {
+			float sx = side == "left" ? x - 0.4f : x + 0.4f;
+			Transform hand = Shape(side + "Hand", Shape(side + "Forarm", Shape(side + "Arm", chest, sx, 1.5f, z), sx, 1.15f, z), sx, 0.9f, z);
+			Shape(side + "Fingers", hand, sx, 0.8f, z);
+			Shape(side + "Leg", Shape(side + "Thigh", hips, side == "left" ? x - 0.12f : x + 0.12f, 0.65f, z), side == "left" ? x - 0.12f : x + 0.12f, 0.25f, z);
+		}
+		SphereCollider finder = Make("targetFinder", x, 1.4f, z + 0.6f, chest).AddComponent<SphereCollider>();
+		finder.isTrigger = true;
+		finder.gameObject.AddComponent<CharacterTargeting>();
+		model.AddComponent<FemurCreateCharacter>();
+	}
+
+	static Transform Shape(string name, Transform parent, float x, float y, float z)
+	{
+		GameObject shape = Make(name, x, y, z, parent);
+		shape.transform.localScale = new Vector3(0.2f, 0.2f, 0.2f);
+		shape.AddComponent<Renderer>();
+		return shape.transform;
+	}
+
+	static GameObject Trigger(string name, float x, float y, float z, float sx, float sy, float sz)
+	{
+		GameObject zone = Block(name, x, y, z, sx, sy, sz);
+		zone.collider.isTrigger = true;
+		return zone;
+	}
+
+	static GameObject Body(string name, float x, float y, float z, float size)
+	{
+		GameObject body = Block(name, x, y, z, size, size, size);
+		body.AddComponent<Rigidbody>();
+		return body;
+	}
+
+	// The story level: the newest characters, a rigged model, the level props and the pause menu,
+	// made after the level manager so that its time stop holds. While hidden the menu holds the
+	// time scale at 1, so "Story Sandbox" is the same level without it, for the time keys.
+	static void Story(bool pauseMenu)
+	{
+		Make("Femur Scene Manager", 0, 0, 0).AddComponent<FemurSceneManager>();
+		Camera camera = MainCamera(0, 4, -8);
+		camera.gameObject.AddComponent<FemurCameraController>().offset = new Vector3(0, 6, -10);
+		CameraTriggerZone cameraZone = Trigger("Camera Zone", 0, 1.4f, -10, 4, 4, 4).AddComponent<CameraTriggerZone>();
+		cameraZone.offset = new Vector3(0, 3, -5);
+		cameraZone.zoom = 2;
+		Ground();
+		Character("Player 1", 1, -3, 0, false);
+		Character("Player 2", 2, 3, 0, false).GetComponent<CharacterIdentity>().scaleMe = true;
+		Model(0, 0);
+		Block("button", -6, 0.5f, 3, 0.4f, 0.4f, 0.4f).tag = "Target";
+		Block("lever", -7, 0.5f, 3, 0.2f, 1, 0.2f).tag = "Target";
+		Body("Crate", -5, 0.5f, 3, 0.6f).tag = "Target";
+
+		Trigger("Kill Zone", -12, 1, 8, 3, 2, 3).AddComponent<KillZone>();
+		Respawn respawn = Trigger("Respawn", 12, 1, 8, 3, 2, 3).AddComponent<Respawn>();
+		respawn.p1 = Character("Character 1", 1, -3, -4, true);
+		respawn.p2 = Character("Character 2", 2, 3, -4, true);
+		respawn.spawnPointA = Make("Spawn A", -3, 0, -4).transform;
+		respawn.spawnPointB = Make("Spawn B", 3, 0, -4).transform;
+		Trigger("Warp Zone", 0, 1, 16, 3, 2, 3).AddComponent<WarpZone>();
+		Trigger("Water", -12, 0.5f, -8, 4, 1, 4).AddComponent<Water>().forceDirection = new Vector3(1, 0, 0);
+
+		GameObject window = Block("Window", 8, 1.5f, 12, 2, 2, 0.1f);
+		window.AddComponent<ParticleSystem>();
+		window.AddComponent<AudioSource>();
+		window.AddComponent<Window>().breakSound = new[] { Clip("glass break 1", 1), Clip("glass break 2", 1) };
+		Body("Rock", 8, 1.5f, 10, 0.4f);
+		Body("Spike", 10, 1.5f, 10, 0.4f).tag = "Harmful";
+		GlassBreak glass = Block("Glass", -8, 1.5f, 12, 2, 2, 0.1f).AddComponent<GlassBreak>();
+		glass.particleEffectA = Make("Glass Shards", -8, 1.5f, 12).AddComponent<ParticleSystem>();
+		glass.particleEffectB = Make("Glass Dust", -8, 1.5f, 12).AddComponent<ParticleSystem>();
+		Body("boneloaf", -8, 1.5f, 10, 0.5f);
+		Make("Bomb", 0, 0.5f, -16).AddComponent<Boom>();
+		Body("Barrel", 2, 0.5f, -16, 0.6f);
+		Body("Far Barrel", 7, 0.5f, -16, 0.6f);
+		GameObject lamp = Block("Lamp", 6, 3, -4, 0.3f, 0.3f, 0.3f);
+		LightFlicker flicker = Make("Lights", 6, 3, -4).AddComponent<LightFlicker>();
+		flicker.lightObject = new[] { lamp };
+		flicker.lightEmitter = new[] { lamp.AddComponent<Light>() };
+		Block("River", -4, 0.01f, -12, 4, 0.02f, 8).AddComponent<ScrollUVs>().scrollSpeedX = 0.5f;
+		ScrollUVs clouds = Block("Clouds", 0, 12, 0, 20, 0.1f, 20).AddComponent<ScrollUVs>();
+		clouds.scrollSpeedX = 0.2f;
+		clouds.scrollSpeedY = 0.1f;
+		clouds.random = true;
+
+		if (pauseMenu) MenuButtons(false, new[] { "Resume", "Restart", "Exit to Menu", "Quit" },
+			new[] { MenuController.Actions.ResumeGame, MenuController.Actions.RestartLevel, MenuController.Actions.ExitToMainMenu, MenuController.Actions.ExitToDesktop });
+	}
 }

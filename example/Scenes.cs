@@ -1,6 +1,6 @@
 // The scenes, built as a scene file would lay them out: plain objects, blank art, serialised
 // values set in place. Build indexes: 0 Intro, 1 Story, 2 Battle, 3 Menu, 4 Main Menu, 5 Brawl,
-// 6 Brawl Follow.
+// 6 Brawl Follow, 7 Story Sandbox.
 using UnityEngine;
 
 public static partial class Scenes
@@ -8,12 +8,13 @@ public static partial class Scenes
 	public static void Register()
 	{
 		Engine.AddScene("Intro", Intro);
-		Engine.AddScene("Story", Story);
+		Engine.AddScene("Story", () => Story(true));
 		Engine.AddScene("Battle", Battle);
 		Engine.AddScene("Menu", Menu);
 		Engine.AddScene("Main Menu", MainMenu);
 		Engine.AddScene("Brawl", () => Brawl(false));
 		Engine.AddScene("Brawl Follow", () => Brawl(true));
+		Engine.AddScene("Story Sandbox", () => Story(false));
 	}
 
 	static GameObject Make(string name, float x, float y, float z, Transform parent = null)

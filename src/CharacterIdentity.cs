@@ -56,7 +56,7 @@ public class CharacterIdentity : MonoBehaviour {
         // later code will then fail.
         part["eyes"] = transform.Find("hips/chest/head/eyes");
         part["chest"] = transform.Find("hips/chest");
-        part["stomach"] = transform.Find("hips/stomach");
+        part["stomach"] = transform.Find("hips/chest/stomach");
         part["hips"] = transform.Find("hips");
         part["groin"] = transform.Find("hips/groin");
         part["leftArm"] = transform.Find("hips/chest/leftArm");

@@ -59,6 +59,7 @@ public class CharacterPhysics : MonoBehaviour {
 	}
 	
 	private void FixedUpdate () {
+		GroundCheck();
 		// Dead or stunned characters drop both grabs at once, so a held grab does not resume when
 		// they recover.
 		if(charHealth.dead || charHealth.stunned)

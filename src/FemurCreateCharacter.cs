@@ -65,6 +65,7 @@ public class FemurCreateCharacter : MonoBehaviour {
 		Chest();
 		Stomach();
 		
+		Hips();
 		Groin();
 		
 		Arm(part["leftArm"]);
@@ -72,6 +73,9 @@ public class FemurCreateCharacter : MonoBehaviour {
 		
 		Forarm(part["leftForarm"]);
 		Forarm(part["rightForarm"]);
+		
+		Hand(part["leftHand"]);
+		Hand(part["rightHand"]);
 		
 		// Fingers get no body or joint of their own; they only follow the hand they are reparented
 		// under.
@@ -330,9 +334,9 @@ public class FemurCreateCharacter : MonoBehaviour {
 		Transform arm;
 		
 		if(hand.name == "leftHand")
-			arm = part["leftArm"];
+			arm = part["leftForarm"];
 		else
-			arm = part["rightArm"];
+			arm = part["rightForarm"];
 
 
 		ConfigurableJoint joint = hand.gameObject.AddComponent<ConfigurableJoint>();
@@ -454,7 +458,7 @@ public class FemurCreateCharacter : MonoBehaviour {
 		// a 0.2 radius.
 		part["ball"].transform.localScale = new Vector3(0.4f, 0.4f, 0.4f);
 			
-		ConfigurableJoint joint = part["head"].gameObject.AddComponent<ConfigurableJoint>();
+		ConfigurableJoint joint = part["ball"].gameObject.AddComponent<ConfigurableJoint>();
 		joint.connectedBody = part["chest"].rigidbody;
 		
 		joint.xMotion = ConfigurableJointMotion.Locked;

@@ -51,8 +51,6 @@ public class FemurSceneManager : MonoBehaviour {
 				timeScale = 1f;
 			}
 		}
-		// Writing timeScale every frame overrides the +/- keys in MenuInput, which run just before
-		// it.
 		Time.timeScale = timeScale;
 	}
 
@@ -132,18 +130,18 @@ public class FemurSceneManager : MonoBehaviour {
 	{
 		if(Input.GetKeyDown(KeyCode.Equals))
 		{
-			Time.timeScale += 0.1f;
-			if(Time.timeScale > 1f)
+			timeScale += 0.1f;
+			if(timeScale > 1f)
 			{
-				Time.timeScale = 1f;
+				timeScale = 1f;
 			}
 		}
 		if(Input.GetKeyDown(KeyCode.Minus))
 		{
-			Time.timeScale -= 0.1f;
-			if(Time.timeScale < 0f)
+			timeScale -= 0.1f;
+			if(timeScale < 0f)
 			{
-				Time.timeScale = 0f;
+				timeScale = 0f;
 			}
 		}
 	}

@@ -10,18 +10,19 @@ namespace UnityEngine
 	public static class Time
 	{
 		internal static bool inFixedStep;
-		internal static float frameTime = 0.02f;
+		internal static float frameTime = 0.02f, frameDelta = 0.02f;
 		static float scale = 1;
 
+		// A change of scale counts from the next frame on.
 		public static float timeScale { get { return scale; } set { scale = Math.Max(0, value); } }
-		public static float deltaTime { get { return inFixedStep ? 0.02f : frameTime * scale; } }
+		public static float deltaTime { get { return inFixedStep ? 0.02f : frameDelta; } }
 		public static float time { get; internal set; }
 		public static float realtimeSinceStartup { get; internal set; }
 		public static int frameCount { get; internal set; }
 
 		internal static void Reset()
 		{
-			frameTime = 0.02f;
+			frameTime = frameDelta = 0.02f;
 			scale = 1;
 			time = realtimeSinceStartup = 0;
 			frameCount = 0;
@@ -173,10 +174,11 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			Time.frameCount++;
+			Time.frameDelta = Time.frameTime * Time.timeScale;
 			Time.time += Time.deltaTime;
 			Time.realtimeSinceStartup += Time.frameTime;
 			RunStarts();
-			fixedTime += Time.frameTime * Time.timeScale;
+			fixedTime += Time.frameDelta;
 			while (fixedTime >= 0.02f - 1e-5f) {
 				fixedTime -= 0.02f;
 				Time.inFixedStep = true;

@@ -157,7 +157,7 @@ namespace UnityEngine
 	{
 		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 		internal static HashSet<(Collider, Collider)> ignored = new HashSet<(Collider, Collider)>();
-		static Dictionary<(Collider, Collider), bool> touching = new Dictionary<(Collider, Collider), bool>();
+		static Dictionary<(Collider, Collider), Vector3> touching = new Dictionary<(Collider, Collider), Vector3>();
 
 		public static void IgnoreCollision(Collider a, Collider b)
 		{
@@ -232,7 +232,7 @@ namespace UnityEngine
 		internal static void DetectContacts()
 		{
 			List<Collider> live = Live();
-			Dictionary<(Collider, Collider), bool> now = new Dictionary<(Collider, Collider), bool>();
+			Dictionary<(Collider, Collider), Vector3> now = new Dictionary<(Collider, Collider), Vector3>();
 			for (int i = 0; i < live.Count; i++) {
 				for (int j = i + 1; j < live.Count; j++) {
 					Collider a = live[i], b = live[j];
@@ -241,14 +241,15 @@ namespace UnityEngine
 					Vector3 ca = a.transform.position, cb = b.transform.position, ha = a.HalfExtents, hb = b.HalfExtents;
 					Vector3 overlap = ha + hb - Collider.Abs(ca - cb);
 					if (overlap.x <= 0 || overlap.y <= 0 || overlap.z <= 0) continue;
-					now[(a, b)] = true;
+					now[(a, b)] = overlap;
 					string phase = touching.ContainsKey((a, b)) ? "Stay" : "Enter";
 					Send(a, b, phase, overlap);
 				}
 			}
-			foreach ((Collider a, Collider b) in touching.Keys)
+			// An exit carries the last contact's normal.
+			foreach (var ((a, b), overlap) in touching)
 				if (!now.ContainsKey((a, b)) && a && b && a.enabled && b.enabled && a.gameObject.activeInHierarchy && b.gameObject.activeInHierarchy)
-					Send(a, b, "Exit", Vector3.zero);
+					Send(a, b, "Exit", overlap);
 			touching = now;
 		}
 
