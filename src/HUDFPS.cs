@@ -47,7 +47,7 @@ public class HUDFPS : MonoBehaviour {
 	         	
 					guiText.text = "" + fps;
 					
-					if(fps > 10 && fps < 30)
+					if(fps >= 10 && fps < 30)
 					{
 						guiText.material.color = new Color(1, 1, 0, 0.25F);
 						

@@ -27,12 +27,10 @@ namespace UnityEngine
 		public Texture mainTexture;
 		public Vector2 mainTextureOffset;
 		public Shader shader;
-		public Dictionary<string, Color> colors = new Dictionary<string, Color>();
 
 		public void SetColor(string propertyName, Color value)
 		{
 			if (propertyName == "_Color") color = value;
-			else colors[propertyName] = value;
 		}
 		public void SetTextureOffset(string propertyName, Vector2 offset) { mainTextureOffset = offset; }
 	}
