@@ -73,6 +73,12 @@ public static partial class Scenes
 		GameObject crate = Block("Crate", -3, 0.5f, 1.2f, 0.6f, 0.6f, 0.6f);
 		crate.tag = "Prop";
 		crate.AddComponent<Rigidbody>();
+		// Player 0 starts the round gripping a bar with its left hand.
+		GameObject bar = Block("Bar", -3.4f, 0.75f, 0.2f, 0.1f, 0.1f, 1);
+		bar.AddComponent<Rigidbody>();
+		GameObject hand = Engine.Find("Fighter 0").transform.Find("hips/chest/leftArm/leftForarm/leftHand").gameObject;
+		hand.AddComponent<HingeJoint>().connectedBody = bar.rigidbody;
+		Engine.Find("Fighter 0").GetComponent<Player>().leftGrab = true;
 	}
 
 	// A ragdoll laid out as PlayerController and MobController look it up: every part under "skin",

@@ -15,6 +15,7 @@ public class BattleTests
 	public void AFighterWithNoPadLosesALifeEachRoundUntilTheOtherWins()
 	{
 		SceneManager manager = TwoPlayers(1);
+		Assert.Single(GameObject.FindGameObjectsWithTag("Scene Manager"));
 		Assert.Equal("Untagged", Play.Find("Player 1").tag);
 		Assert.Equal(new[] { 5, 4 }, manager.score);
 		Assert.Equal("4", Play.Get<GUIText>("Scoreboard (Player 1)").text);
@@ -113,22 +114,22 @@ public class BattleTests
 	{
 		Play.Start("Battle", "run 1");
 		GameObject hand = Play.Find("Player 0/leftHand");
+		Assert.Equal(Play.Find("Bar").rigidbody, hand.GetComponent<HingeJoint>().connectedBody);
+		Play.Do("button LB_1 1", "button X_1 1", "run 2");
+		Assert.True(hand.rigidbody.velocity.y > 0);
+		Play.Do("button LB_1 0", "button X_1 0", "run 2");
+		Assert.Null(hand.GetComponent<HingeJoint>());
+		hand.rigidbody.velocity = Vector3.zero;
 		Play.Do("button LB_1 1", "run 14");
 		Vector3 toCrate = Play.Find("Crate").transform.position - hand.transform.position;
 		Assert.True(Vector3.Dot(hand.rigidbody.velocity, toCrate) > 0);
-		hand.AddComponent<HingeJoint>().connectedBody = Play.Find("Crate").rigidbody;
-		hand.rigidbody.velocity = Vector3.zero;
-		Play.Do("button X_1 1", "run 2");
-		Assert.True(hand.rigidbody.velocity.y > 0);
-		Play.Do("button LB_1 0", "run 2");
-		Assert.Null(hand.GetComponent<HingeJoint>());
 	}
 
 	[Fact]
-	public void ATauntRaisesBothHands()
+	public void ATauntRaisesTheHandsThatHoldNothing()
 	{
 		Play.Start("Battle", "button Y_1 1", "run 2");
-		Assert.True(Play.Find("Player 0/leftHand").rigidbody.velocity.y > 0);
+		Assert.Equal(0f, Play.Find("Player 0/leftHand").rigidbody.velocity.y);
 		Assert.True(Play.Find("Player 0/rightHand").rigidbody.velocity.y > 0);
 	}
 

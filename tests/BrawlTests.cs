@@ -158,6 +158,18 @@ public class BrawlTests
 	}
 
 	[Fact]
+	public void HitsHurtAMobAndHardOnesKnockItOut()
+	{
+		Play.Start("Brawl", "run 2", "move Post 0 1.9 -2.8", "push mob 1/skin/head 0 0 30", "run 1");
+		MobController mob = Play.Get<MobController>("mob 1");
+		Assert.Equal(94f, mob.health, 0);
+		Assert.Equal(MobController.state.standing, mob.mobState);
+		Play.Do("move Post 2 1 4", "run 1", "move Post 0 1.9 -2.8", "push mob 1/skin/head 0 0 60", "run 1");
+		Assert.Equal(MobController.state.unconscious, mob.mobState);
+		Assert.Equal(2f, mob.knockoutTimer, 1);
+	}
+
+	[Fact]
 	public void AMobSeesTargetsInFrontWithinTenOrAnywhereWithinTwo()
 	{
 		Play.Start("Brawl", "move Player 0 -20 0 20", "move Player 1 -20 0 20", "move Player 2 -20 0 20", "move Post 0 1.45 5.9", "move Dummy 0 1.45 -13.5");
