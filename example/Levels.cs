@@ -53,13 +53,7 @@ public static partial class Scenes
 	{
 		Camera camera = MainCamera(0, 4, -8);
 		camera.gameObject.AddComponent<SceneCamera>().offset = new Vector3(0, 6, -10);
-		GameObject managerObject = Make("Scene Manager", 0, 0, 0);
-		managerObject.tag = "Scene Manager";
-		SceneManager manager = managerObject.AddComponent<SceneManager>();
-		manager.levelList = new[] { "Battle", "Brawl", "Story" };
-		manager.guiFont = new Font { name = "score font" };
-		manager.guiEndFont = new Font { name = "end font" };
-		manager.music = managerObject.AddComponent<AudioSource>();
+		LevelManager();
 		Ground();
 		for (int i = 0; i < 4; i++) {
 			GameObject fighter = Ragdoll("Fighter " + i, i * 2 - 3, 0, false);

@@ -57,13 +57,7 @@ public static partial class Scenes
 	static void Menu()
 	{
 		MainCamera(0, 0, -10);
-		GameObject managerObject = Make("Scene Manager", 0, 0, 0);
-		managerObject.tag = "Scene Manager";
-		SceneManager manager = managerObject.AddComponent<SceneManager>();
-		manager.levelList = new[] { "Battle", "Brawl", "Story" };
-		manager.guiFont = new Font { name = "score font" };
-		manager.guiEndFont = new Font { name = "end font" };
-		manager.music = managerObject.AddComponent<AudioSource>();
+		LevelManager();
 		Button<StartGame>("Start", 2);
 		Button<Level>("Level", 1);
 		Button<Players>("Players", 0);
@@ -74,6 +68,18 @@ public static partial class Scenes
 		fps.AddComponent<GUIText>();
 		fps.AddComponent<AudioSource>();
 		fps.AddComponent<HUDFPS>().beep = Clip("beep", 0.3f);
+	}
+
+	// The Scene Manager, with its level list, fonts and music.
+	static void LevelManager()
+	{
+		GameObject managerObject = Make("Scene Manager", 0, 0, 0);
+		managerObject.tag = "Scene Manager";
+		SceneManager manager = managerObject.AddComponent<SceneManager>();
+		manager.levelList = new[] { "Battle", "Brawl", "Story" };
+		manager.guiFont = new Font { name = "score font" };
+		manager.guiEndFont = new Font { name = "end font" };
+		manager.music = managerObject.AddComponent<AudioSource>();
 	}
 
 	static T Button<T>(string label, float y) where T : Component

@@ -192,7 +192,6 @@ namespace UnityEngine
 	{
 		public Transform transform;
 		public Collider collider;
-		public float distance;
 	}
 
 	public struct LayerMask

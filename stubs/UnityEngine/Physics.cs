@@ -73,7 +73,7 @@ namespace UnityEngine
 		public bool isTrigger;
 
 		// The body this collider moves with: its own, or the nearest parent's.
-		public Rigidbody attachedRigidbody
+		internal Rigidbody attachedRigidbody
 		{
 			get
 			{
@@ -203,7 +203,7 @@ namespace UnityEngine
 				float t = Hit(ray, c);
 				if (t <= best) {
 					best = t;
-					hitInfo = new RaycastHit { transform = c.transform, collider = c, distance = t };
+					hitInfo = new RaycastHit { transform = c.transform, collider = c };
 				}
 			}
 			return hitInfo.collider != null;
