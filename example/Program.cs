@@ -89,6 +89,7 @@ public static class Program
 	{
 		Camera camera = Camera.main;
 		if (camera) Console.WriteLine("camera at " + camera.transform.position + " looking " + camera.transform.forward);
+		Console.WriteLine("time scale " + Time.timeScale.ToString("0.00", CultureInfo.InvariantCulture));
 		Console.WriteLine("fade " + CameraFade.colour + " alpha " + CameraFade.alpha.ToString("0.00", CultureInfo.InvariantCulture));
 		foreach (GameObject go in Engine.Objects()) {
 			Renderer r = go.renderer;
@@ -124,6 +125,9 @@ public static class Program
 		if (value is IDictionary d) return "{" + string.Join(", ", d.Keys.Cast<object>()) + "}";
 		if (value is IEnumerable e && !(value is string)) return "[" + string.Join(", ", e.Cast<object>().Select(Text)) + "]";
 		if (value is float f) return f.ToString("0.###", CultureInfo.InvariantCulture);
+		Type type = value.GetType();
+		if (type.IsValueType && !type.IsPrimitive && !type.IsEnum && value.ToString() == type.FullName)
+			return "{" + string.Join(", ", type.GetFields().Select(field => field.Name + " " + Text(field.GetValue(value)))) + "}";
 		return value is string ? "\"" + value + "\"" : value.ToString();
 	}
 }
