@@ -14,32 +14,40 @@ public static partial class Scenes
 
 	// A ragdoll laid out as Player and CharacterIdentity look it up: hips, with the chest (head,
 	// arms, targetFinder), stomach, groin, legs and ball under it. Player finds the stomach under
-	// the hips, CharacterIdentity under the chest.
-	static GameObject Ragdoll(string name, float x, float z, bool stomachOnChest)
+	// the hips, CharacterIdentity under the chest; the newest generation's parts relay their contacts
+	// through CharacterCollision, and are tagged "Target" when FemurSceneManager is to sort them.
+	static GameObject Ragdoll(string name, float x, float z, bool newest, bool toSort = false)
 	{
 		GameObject root = Make(name, x, 0, z);
 		root.AddComponent<Renderer>();
-		Transform hips = Part("hips", root.transform, x, 1, z, 0.4f, 0.2f, 0.3f, "Body Part").transform;
-		Transform chest = Part("chest", hips, x, 1.4f, z, 0.5f, 0.5f, 0.3f, "Body Part").transform;
-		Transform head = Part("head", chest, x, 1.9f, z, 0.35f, 0.35f, 0.35f, "Body Part (Weak Point)").transform;
+		GameObject BodyPart(string partName, Transform parent, float px, float py, float pz, float sx, float sy, float sz, string tag)
+		{
+			GameObject part = Part(partName, parent, px, py, pz, sx, sy, sz, toSort ? "Target" : tag);
+			if (newest) part.AddComponent<CharacterCollision>();
+			return part;
+		}
+		Transform hips = BodyPart("hips", root.transform, x, 1, z, 0.4f, 0.2f, 0.3f, "Body Part").transform;
+		Transform chest = BodyPart("chest", hips, x, 1.4f, z, 0.5f, 0.5f, 0.3f, "Body Part").transform;
+		Transform head = BodyPart("head", chest, x, 1.9f, z, 0.35f, 0.35f, 0.35f, "Body Part (Weak Point)").transform;
 		Make("eyes", x, 1.95f, z + 0.15f, head).AddComponent<Renderer>();
 		foreach (string side in new[] { "left", "right" }) {
 			float sx = side == "left" ? x - 0.4f : x + 0.4f;
-			Transform arm = Part(side + "Arm", chest, sx, 1.5f, z, 0.15f, 0.3f, 0.15f, "Body Part").transform;
-			Transform forarm = Part(side + "Forarm", arm, sx, 1.15f, z, 0.12f, 0.3f, 0.12f, "Body Part").transform;
-			Part(side + "Hand", forarm, sx, 0.9f, z, 0.12f, 0.12f, 0.12f, "Body Part");
+			Transform arm = BodyPart(side + "Arm", chest, sx, 1.5f, z, 0.15f, 0.3f, 0.15f, "Body Part").transform;
+			Transform forarm = BodyPart(side + "Forarm", arm, sx, 1.15f, z, 0.12f, 0.3f, 0.12f, "Body Part").transform;
+			BodyPart(side + "Hand", forarm, sx, 0.9f, z, 0.12f, 0.12f, 0.12f, "Body Part");
 			float lx = side == "left" ? x - 0.12f : x + 0.12f;
-			Transform thigh = Part(side + "Thigh", hips, lx, 0.65f, z, 0.15f, 0.35f, 0.15f, "Body Part").transform;
-			Part(side + "Leg", thigh, lx, 0.25f, z, 0.12f, 0.4f, 0.12f, "Body Part");
+			Transform thigh = BodyPart(side + "Thigh", hips, lx, 0.65f, z, 0.15f, 0.35f, 0.15f, "Body Part").transform;
+			BodyPart(side + "Leg", thigh, lx, 0.25f, z, 0.12f, 0.4f, 0.12f, "Body Part");
 		}
-		Part("stomach", stomachOnChest ? chest : hips, x, 1.1f, z + 0.1f, 0.3f, 0.15f, 0.1f, "Body Part (Weak Point)");
-		Part("groin", hips, x, 0.85f, z + 0.1f, 0.15f, 0.1f, 0.1f, "Body Part (Weak Point)");
+		BodyPart("stomach", newest ? chest : hips, x, 1.1f, z + 0.1f, 0.3f, 0.15f, 0.1f, "Body Part (Weak Point)");
+		BodyPart("groin", hips, x, 0.85f, z + 0.1f, 0.15f, 0.1f, 0.1f, "Body Part (Weak Point)");
 		GameObject ball = Make("ball", x, 0.15f, z);
 		ball.transform.localScale = new Vector3(0.4f, 0.4f, 0.4f);
 		ball.transform.parent = hips;
 		ball.AddComponent<Renderer>();
 		ball.AddComponent<SphereCollider>();
 		ball.AddComponent<Rigidbody>().isKinematic = true;
+		if (newest) ball.AddComponent<CharacterCollision>();
 		SphereCollider finder = Make("targetFinder", x, 1.4f, z + 0.6f, chest).AddComponent<SphereCollider>();
 		finder.isTrigger = true;
 		finder.radius = 1;
@@ -77,7 +85,7 @@ public static partial class Scenes
 
 	// A ragdoll laid out as PlayerController and MobController look it up: every part under "skin",
 	// each with its own body and the relay that passes its contacts to the root.
-	static GameObject SkinRagdoll<Relay>(string name, float x, float z, GameObject healthBar) where Relay : Component
+	static GameObject SkinRagdoll<Relay>(string name, float x, float z) where Relay : Component
 	{
 		GameObject root = Make(name, x, 0, z);
 		Transform skin = Make("skin", x, 0, z, root.transform).transform;
@@ -135,7 +143,7 @@ public static partial class Scenes
 		pool.collider.isTrigger = true;
 		GameObject healthBar = HealthBarPrefab();
 		for (int i = 0; i < 3; i++) {
-			GameObject fighter = SkinRagdoll<CollisionCheck>("Brawler " + i, i * 4 - 2, 0, healthBar);
+			GameObject fighter = SkinRagdoll<CollisionCheck>("Brawler " + i, i * 4 - 2, 0);
 			fighter.tag = "Player";
 			PlayerController controller = fighter.AddComponent<PlayerController>();
 			controller.playerNumber = i;
@@ -145,7 +153,7 @@ public static partial class Scenes
 			foreach (string hand in new[] { "left_arm_lower_hand", "left_arm_lower_fingers", "right_arm_lower_hand", "right_arm_lower_fingers" })
 				fighter.transform.Find("skin/" + hand).gameObject.AddComponent<Grab>();
 		}
-		GameObject mob = SkinRagdoll<MobCollisionCheck>("Mob", 0, -3, healthBar);
+		GameObject mob = SkinRagdoll<MobCollisionCheck>("Mob", 0, -3);
 		mob.tag = "Mob";
 		GameObject agent = Make("agent", 0, 1.45f, -3, mob.transform);
 		agent.AddComponent<NavMeshAgent>();
@@ -153,8 +161,7 @@ public static partial class Scenes
 		MobController mobController = mob.AddComponent<MobController>();
 		mobController.mobNumber = 1;
 		mobController.healthBarPrefab = healthBar;
-		Make("Wind", 0, 6, 0).AddComponent<Wind>();
-		Wind wind = Engine.Find("Wind").GetComponent<Wind>();
+		Wind wind = Make("Wind", 0, 6, 0).AddComponent<Wind>();
 		wind.windDirection = new Vector3(1, 0, 0);
 		wind.min = 1;
 		wind.max = 3;
@@ -168,44 +175,18 @@ public static partial class Scenes
 		Block("Post", 2, 1, 4, 0.3f, 2, 0.3f).tag = "Target";
 	}
 
-	static void AllParts(Transform parent, System.Collections.Generic.List<Transform> into)
-	{
-		foreach (string name in new[] { "hips", "chest", "head", "stomach", "groin", "ball", "targetFinder", "leftArm", "leftForarm", "leftHand", "leftThigh", "leftLeg", "rightArm", "rightForarm", "rightHand", "rightThigh", "rightLeg" }) {
-			Transform part = Find(parent, name);
-			if (part != null) into.Add(part);
-		}
-	}
-
-	static Transform Find(Transform parent, string name)
-	{
-		if (parent.name == name) return parent;
-		foreach (string path in new[] { "hips", "hips/chest", "hips/chest/leftArm", "hips/chest/leftArm/leftForarm", "hips/chest/rightArm", "hips/chest/rightArm/rightForarm", "hips/leftThigh", "hips/rightThigh" }) {
-			Transform under = parent.Find(path);
-			Transform found = under == null ? null : under.Find(name);
-			if (found != null) return found;
-		}
-		return parent.Find(name);
-	}
-
 	// A character of the newest generation. A scene's characters have their parts tagged "Target"
 	// for FemurSceneManager to sort; a prefab's come sorted.
 	static GameObject Character(string name, int player, float x, float z, bool prefab)
 	{
-		GameObject root = Ragdoll(name, x, z, true);
-		var parts = new System.Collections.Generic.List<Transform>();
-		AllParts(root.transform, parts);
-		foreach (Transform part in parts) {
-			if (part.name == "targetFinder") continue;
-			part.gameObject.AddComponent<CharacterCollision>();
-			if (!prefab && part.name != "ball") part.tag = "Target";
-		}
+		GameObject root = Ragdoll(name, x, z, true, !prefab);
 		CharacterIdentity identity = root.AddComponent<CharacterIdentity>();
 		identity.player = player;
 		identity.actorColor = colours[player];
 		root.AddComponent<CharacterPlayer>();
 		root.AddComponent<CharacterPhysics>();
 		root.AddComponent<CharacterHealth>();
-		Find(root.transform, "targetFinder").gameObject.AddComponent<CharacterTargeting>();
+		root.transform.Find("hips/chest/targetFinder").gameObject.AddComponent<CharacterTargeting>();
 		if (prefab) root.SetActive(false);
 		return root;
 	}

@@ -409,7 +409,7 @@ namespace UnityEngine
 
 		// Copies a hierarchy with its components and field values; references into the copied
 		// hierarchy point at the copies.
-		internal static GameObject Clone(GameObject original, Vector3? position, Quaternion? rotation)
+		internal static GameObject Clone(GameObject original, Vector3 position, Quaternion rotation)
 		{
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
 			List<(Component from, Component to)> pairs = new List<(Component, Component)>();
@@ -419,8 +419,8 @@ namespace UnityEngine
 			foreach (var (from, to) in pairs) CopyFields(from, to, map);
 			copy.name = original.name + "(Clone)";
 			copy.activeSelf = true;
-			if (position.HasValue) copy.transform.position = position.Value;
-			if (rotation.HasValue) copy.transform.rotation = rotation.Value;
+			copy.transform.position = position;
+			copy.transform.rotation = rotation;
 			loading = wasLoading;
 			foreach (var (from, to) in pairs)
 				if (to is MonoBehaviour) TryAwake((MonoBehaviour)to);

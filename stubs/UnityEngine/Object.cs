@@ -33,7 +33,6 @@ namespace UnityEngine
 			GameObject go = target as GameObject ?? (target as Component).gameObject;
 			go.transform.root.gameObject.keep = true;
 		}
-		public static Object Instantiate(Object original) { return Engine.Clone((GameObject)original, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone((GameObject)original, position, rotation); }
 
 		public static Object[] FindObjectsOfType(Type type)
