@@ -96,7 +96,7 @@ public static class Program
 			if (r && r.enabled)
 				Console.WriteLine("  " + go.name + " at " + go.transform.position + " scale " + go.transform.lossyScale + " " + r.material.color + " offset " + r.material.mainTextureOffset);
 			TextMesh text = go.GetComponent<TextMesh>();
-			if (text && text.text != "") Console.WriteLine("  text " + go.name + ": " + text.text);
+			if (text && text.text != "" && r && r.enabled) Console.WriteLine("  text " + go.name + ": " + text.text);
 			GUIText gui = go.guiText;
 			if (gui && gui.enabled) Console.WriteLine("  gui text " + go.name + ": " + gui.text.Replace("\n", " ") + " " + gui.color);
 			Light light = go.GetComponent<Light>();

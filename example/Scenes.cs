@@ -85,6 +85,7 @@ public static partial class Scenes
 	static T Button<T>(string label, float y) where T : Component
 	{
 		GameObject button = Make(label, 0, y, 0);
+		button.AddComponent<Renderer>();
 		button.AddComponent<BoxCollider>().size = new Vector3(3, 0.8f, 0.5f);
 		button.AddComponent<TextMesh>().text = label;
 		return button.AddComponent<T>();

@@ -46,6 +46,21 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void ALoadClearsTheFadeAndOnlyAFadeStartedAfterItDarkensTheScreen()
+	{
+		Play.Start("Intro", "press space", "run 55");
+		Assert.Equal("Menu", Application.loadedLevelName);
+		Assert.Equal(0f, CameraFade.alpha);
+		Play.Start("Story Sandbox", "run 2", "move Player 1 0 0 16", "run 60");
+		Assert.Equal(0f, Play.Find("Player 1").transform.position.z);
+		Assert.Equal(0f, CameraFade.alpha);
+		Play.Start("Menu", "run 1", "mouse Start", "click", "run 55", "press r", "run 60");
+		Assert.Equal(1f, CameraFade.alpha);
+		Play.Do("run 80");
+		Assert.Equal(0f, CameraFade.alpha);
+	}
+
+	[Fact]
 	public void AHoveredButtonGrowsAndPlayersCyclesOneToFour()
 	{
 		Play.Start("Menu", "run 1", "mouse Players", "run 1");

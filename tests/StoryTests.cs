@@ -50,6 +50,15 @@ public class StoryTests
 	}
 
 	[Fact]
+	public void TheHiddenPauseMenuShowsNoLabelsUntilEscape()
+	{
+		Play.Start("Story", "run 2", "screen");
+		Assert.DoesNotContain("text Resume", Play.Output);
+		Play.Do("press escape", "run 1", "screen");
+		Assert.Contains("text Resume: Resume", Play.Output);
+	}
+
+	[Fact]
 	public void ACharacterIsNamedByItsIndexAndThePadGivesItsStates()
 	{
 		Play.Start("Story", "run 2");
