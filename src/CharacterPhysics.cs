@@ -160,7 +160,7 @@ public class CharacterPhysics : MonoBehaviour {
 
 	/// <summary>
 	/// Three phases by timer: up to 0.2 s pulls the hand back and up, 0.2 to 0.4 s drives it toward
-	/// the target and tags it harmful, and from 0.5 s restores the plain tag.
+	/// the target and tags it harmful, and from 0.4 s restores the plain tag.
 	/// </summary>
 	private void Punch(Transform arm, Transform forarm, Transform hand, float timer)
 	{
@@ -188,9 +188,9 @@ public class CharacterPhysics : MonoBehaviour {
 				hand.rigidbody.AddForce(charID.part["chest"].forward * 100f, ForceMode.Impulse);
 			}
 		}
-		// The caller clears the punch once the timer reaches 0.5 s after this call, so in
-		// FixedUpdate this branch only runs if the timer was already 0.5 or more on entry.
-		if(timer >= 0.5f)
+		// The caller clears the punch once the timer reaches 0.5 s, so the plain tag comes back
+		// in the last steps before that.
+		if(timer >= 0.4f)
 		{
 			hand.rigidbody.tag = "Body Part";
 		}

@@ -17,10 +17,10 @@ public class Grass : MonoBehaviour {
     }
 
     void OnTriggerStay(Collider collider) {
-        if (Vector3.Distance(collider.transform.position, transform.forward) < Vector3.Distance(collider.transform.position, -transform.forward)) {
+        if (Vector3.Distance(collider.transform.position, transform.position + transform.forward) < Vector3.Distance(collider.transform.position, transform.position - transform.forward)) {
             rigidbody.AddRelativeTorque(transform.right * 20, ForceMode.Impulse);
         }
-        else if (Vector3.Distance(collider.transform.position, -transform.forward) < Vector3.Distance(collider.transform.position, transform.forward)) {
+        else if (Vector3.Distance(collider.transform.position, transform.position - transform.forward) < Vector3.Distance(collider.transform.position, transform.position + transform.forward)) {
             rigidbody.AddRelativeTorque(-transform.right * 20, ForceMode.Impulse);
         }
     }

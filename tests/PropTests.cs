@@ -67,8 +67,10 @@ public class PropTests
 		Assert.True(blade.rigidbody.velocity.x > 0);
 		Play.Do("move Dummy 13 0.5 4.2", "run 2");
 		Assert.True(blade.rigidbody.angularVelocity.x > 0);
-		Play.Do("move Dummy -2 1.4 1.5", "move Grass 13 0.5 -4", "push Grass 0 0 0", "run 1", "move Post 13 0.5 -4.2", "run 2");
-		Assert.True(Play.Find("Grass").rigidbody.angularVelocity.x < 0);
+		Play.Do("move Dummy 13 0.5 3.8", "run 2");
+		Assert.True(blade.rigidbody.angularVelocity.x < 0);
+		Play.Do("move Dummy -2 1.4 1.5", "move Grass 13 0.5 -4", "run 1", "move Post 13 0.5 -3.85", "run 2");
+		Assert.True(blade.rigidbody.angularVelocity.x > 0);
 	}
 
 	[Fact]

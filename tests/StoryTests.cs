@@ -86,6 +86,18 @@ public class StoryTests
 	}
 
 	[Fact]
+	public void APunchingHandIsHarmfulOnlyUntilThePunchEnds()
+	{
+		Play.Start("Story", "run 2", "button RB_2 1", "run 2", "button RB_2 0", "run 15");
+		GameObject hand = Play.Find("Player 1/rightHand");
+		Assert.Equal("Body Part (Harmful)", hand.tag);
+		Play.Do("run 15");
+		Assert.Equal("Body Part", hand.tag);
+		Play.Do("button RB_2 1", "run 2", "button RB_2 0", "run 15");
+		Assert.Equal("Body Part (Harmful)", hand.tag);
+	}
+
+	[Fact]
 	public void WithTwoPadsTheSecondCharacterPlaysOnTheKeyboard()
 	{
 		Play.Start("Story", "pads 2", "press escape", "run 1", "mouse Restart", "run 6", "press return", "run 60");
