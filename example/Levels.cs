@@ -4,9 +4,12 @@ public static partial class Scenes
 {
 	static readonly Color[] colours = { new Color(0.8f, 0.2f, 0.2f), new Color(0.2f, 0.4f, 0.8f), new Color(0.2f, 0.7f, 0.3f), new Color(0.8f, 0.7f, 0.2f) };
 
+	// A body part at unit scale, its box size in its collider, so scaling it keeps its proportions.
 	static GameObject Part(string name, Transform parent, float x, float y, float z, float sx, float sy, float sz, string tag)
 	{
-		GameObject part = Block(name, x, y, z, sx, sy, sz, parent);
+		GameObject part = Make(name, x, y, z, parent);
+		part.AddComponent<Renderer>();
+		part.AddComponent<BoxCollider>().size = new Vector3(sx, sy, sz);
 		part.tag = tag;
 		part.AddComponent<Rigidbody>().isKinematic = true;
 		return part;
@@ -41,11 +44,9 @@ public static partial class Scenes
 		}
 		BodyPart("stomach", newest ? chest : hips, x, 1.1f, z + 0.1f, 0.3f, 0.15f, 0.1f, "Body Part (Weak Point)");
 		BodyPart("groin", hips, x, 0.85f, z + 0.1f, 0.15f, 0.1f, 0.1f, "Body Part (Weak Point)");
-		GameObject ball = Make("ball", x, 0.15f, z);
-		ball.transform.localScale = new Vector3(0.4f, 0.4f, 0.4f);
-		ball.transform.parent = hips;
+		GameObject ball = Make("ball", x, 0.15f, z, hips);
 		ball.AddComponent<Renderer>();
-		ball.AddComponent<SphereCollider>();
+		ball.AddComponent<SphereCollider>().radius = 0.2f;
 		ball.AddComponent<Rigidbody>().isKinematic = true;
 		if (newest) ball.AddComponent<CharacterCollision>();
 		SphereCollider finder = Make("targetFinder", x, 1.4f, z + 0.6f, chest).AddComponent<SphereCollider>();
@@ -237,19 +238,22 @@ public static partial class Scenes
 
 	// The story level: the newest characters, a rigged model, the level props and the pause menu,
 	// made after the level manager so that its time stop holds. While hidden the menu holds the
-	// time scale at 1, so "Story Sandbox" is the same level without it, for the time keys.
+	// time scale at 1, so "Story Sandbox" is the same level without it, for the time keys. The
+	// model is rigged in the editor, so it comes before the manager sorts.
 	static void Story(bool pauseMenu)
 	{
+		Model(0, 0);
 		Make("Femur Scene Manager", 0, 0, 0).AddComponent<FemurSceneManager>();
 		Camera camera = MainCamera(0, 4, -8);
-		camera.gameObject.AddComponent<FemurCameraController>().offset = new Vector3(0, 6, -10);
+		FemurCameraController follow = camera.gameObject.AddComponent<FemurCameraController>();
+		follow.offset = new Vector3(0, 6, -10);
+		follow.zoom = 1;
 		CameraTriggerZone cameraZone = Trigger("Camera Zone", 0, 1.4f, -10, 4, 4, 4).AddComponent<CameraTriggerZone>();
 		cameraZone.offset = new Vector3(0, 3, -5);
 		cameraZone.zoom = 2;
 		Ground();
 		Character("Player 1", 1, -3, 0, false);
 		Character("Player 2", 2, 3, 0, false).GetComponent<CharacterIdentity>().scaleMe = true;
-		Model(0, 0);
 		Block("button", -6, 0.5f, 3, 0.4f, 0.4f, 0.4f).tag = "Target";
 		Block("lever", -7, 0.5f, 3, 0.2f, 1, 0.2f).tag = "Target";
 		Body("Crate", -5, 0.5f, 3, 0.6f).tag = "Target";

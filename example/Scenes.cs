@@ -26,13 +26,12 @@ public static partial class Scenes
 	}
 
 	// A plain block: renderer and box collider.
-	static GameObject Block(string name, float x, float y, float z, float sx, float sy, float sz, Transform parent = null)
+	static GameObject Block(string name, float x, float y, float z, float sx, float sy, float sz)
 	{
 		GameObject go = Make(name, x, y, z);
 		go.AddComponent<Renderer>();
 		go.AddComponent<BoxCollider>();
 		go.transform.localScale = new Vector3(sx, sy, sz);
-		go.transform.parent = parent;
 		return go;
 	}
 

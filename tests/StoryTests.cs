@@ -204,7 +204,7 @@ public class StoryTests
 			Assert.NotNull(part.collider);
 		}
 		Assert.Equal(identity.part["leftForarm"].rigidbody, identity.part["leftHand"].GetComponent<ConfigurableJoint>().connectedBody);
-		Assert.Equal("Target", identity.part["hips"].tag);
+		Assert.Equal("Body Part", identity.part["hips"].tag);
 		Assert.Equal(6, identity.part["hips"].gameObject.layer);
 		Assert.Equal("Body Part (Weak Point)", identity.part["stomach"].tag);
 		Assert.Equal("Ignore", identity.part["ball"].tag);
@@ -213,12 +213,25 @@ public class StoryTests
 	}
 
 	[Fact]
+	public void AScaledCharacterKeepsItsProportionsLoadsUnhurtAndJumps()
+	{
+		Play.Start("Story", "run 5");
+		Transform thigh = Play.Find("Player 2/leftThigh").transform;
+		Vector3 size = Vector3.Scale(thigh.lossyScale, thigh.GetComponent<BoxCollider>().size);
+		Assert.Equal(0.35f / 0.15f, size.y / size.x, 3);
+		Assert.Equal(100f, Play.Get<CharacterHealth>("Player 2").health);
+		Play.Do("move Player 2/ball 3 0.15 0", "button A_3 1", "run 2");
+		Assert.True(Play.Get<CharacterPhysics>("Player 2").jumping);
+	}
+
+	[Fact]
 	public void TheCameraFramesThePlayersChestsAndAZoneSetsOffsetAndZoom()
 	{
-		Play.Start("Story", "run 50");
+		Play.Start("Story", "run 300");
 		FemurCameraController camera = Play.Get<FemurCameraController>("Main Camera");
 		Vector3 chests = (Play.Find("Player 1/chest").transform.position + Play.Find("Player 2/chest").transform.position) / 2;
 		Assert.True(Vector3.Distance(chests, camera.targetPosition) < 0.001f);
+		Assert.True(Vector3.Distance(chests + camera.offset, camera.transform.position) < 0.05f);
 		Play.Do("move Player 1 -1 0 -10", "move Player 2 1 0 -10", "run 250");
 		Assert.Equal(new Vector3(0, 3, -5), camera.offset);
 		Assert.Equal(2f, camera.zoom);
