@@ -242,12 +242,11 @@ public static partial class Scenes
 	// model is rigged in the editor, so it comes before the manager sorts.
 	static void Story(bool pauseMenu)
 	{
-		Model(0, 0);
+		Model(0, 4);
 		Make("Femur Scene Manager", 0, 0, 0).AddComponent<FemurSceneManager>();
 		Camera camera = MainCamera(0, 4, -8);
 		FemurCameraController follow = camera.gameObject.AddComponent<FemurCameraController>();
 		follow.offset = new Vector3(0, 6, -10);
-		follow.zoom = 1;
 		CameraTriggerZone cameraZone = Trigger("Camera Zone", 0, 1.4f, -10, 4, 4, 4).AddComponent<CameraTriggerZone>();
 		cameraZone.offset = new Vector3(0, 3, -5);
 		cameraZone.zoom = 2;

@@ -69,13 +69,14 @@ public static partial class Scenes
 		fps.AddComponent<HUDFPS>().beep = Clip("beep", 0.3f);
 	}
 
-	// The Scene Manager, with its level list, fonts and music.
+	// The Scene Manager, with its level list, score colours, fonts and music.
 	static void LevelManager()
 	{
 		GameObject managerObject = Make("Scene Manager", 0, 0, 0);
 		managerObject.tag = "Scene Manager";
 		SceneManager manager = managerObject.AddComponent<SceneManager>();
 		manager.levelList = new[] { "Battle", "Brawl", "Story" };
+		manager.guiTextColor = (Color[])colours.Clone();
 		manager.guiFont = new Font { name = "score font" };
 		manager.guiEndFont = new Font { name = "end font" };
 		manager.music = managerObject.AddComponent<AudioSource>();

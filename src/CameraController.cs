@@ -29,7 +29,7 @@ public class CameraController : MonoBehaviour {
 	void Update () {
 		
 		//restart game
-		if(Input.GetKey(KeyCode.R)){
+		if(Input.GetKeyDown(KeyCode.R)){
 			Application.LoadLevel(Application.loadedLevel);
 		}
 		
@@ -92,7 +92,7 @@ public class CameraController : MonoBehaviour {
 	}
 	
 	void GetPlayerDistance(){
-		float d = float.PositiveInfinity;
+		float d = 0;
 		
 		for(int i = 0; i < players.Length; i++){
 		
@@ -100,11 +100,11 @@ public class CameraController : MonoBehaviour {
 			
 			if(dd > d)
 				{zoom = dd / 10;
+					d = dd;
 					if(zoom < 0.6f)
 					zoom = 0.6f;
 				}
 				
-			d = dd;
 			
 		
 		}

@@ -40,7 +40,7 @@ public class FemurCameraController : MonoBehaviour {
 
 	private void UpdatePosition()
 	{
-		if(charID.Length > 0)
+		if(players.Length > 0)
 		{
 			//lerp from the last offset and focus position
 			currentOffset = Vector3.Lerp(lastOffset, offset, Time.deltaTime / 2);
@@ -90,13 +90,13 @@ public class FemurCameraController : MonoBehaviour {
 
 	private void GetPlayerDistance()
 	{
-		float lowestDistance = Mathf.Infinity;
+		float lowestDistance = 0;
 		for(int i = 0; i < players.Length; i++)
 		{
 			float distance = Vector3.Distance(charID[i].part["chest"].position, targetPosition);
 			
-			// lowestDistance only holds the previous player's distance, so zoom changes only when
-			// a player is further from the centre than the one before; the floor is 0.6.
+			// lowestDistance holds the farthest distance so far, so zoom follows the farthest
+			// player from the centre; the floor is 0.6.
 			if(distance > lowestDistance)
 			{
 				zoom = distance / 10f;
@@ -104,8 +104,8 @@ public class FemurCameraController : MonoBehaviour {
 				{
 					zoom = 0.6f;
 				}
+				lowestDistance = distance;
 			}
-			lowestDistance = distance;
 		}
 	}
 }

@@ -96,8 +96,11 @@ public class FemurCreateCharacter : MonoBehaviour {
 		gameObject.AddComponent<CharacterPhysics>();
 		
 		// Removes only this component; the parts, joints and added components stay, and the build
-		// never repeats for this object.
-		Destroy (this);
+		// never repeats for this object. The editor allows no Destroy, so there it goes at once.
+		if(Application.isPlaying)
+			Destroy (this);
+		else
+			DestroyImmediate (this);
 	}
 
 	
@@ -183,7 +186,7 @@ public class FemurCreateCharacter : MonoBehaviour {
 	private void Eyes()
 	{
 		part["eyes"].parent = part["head"];
-		part["head"].gameObject.layer = 6;
+		part["eyes"].gameObject.layer = 6;
 	}
 	
 	private void Chest()
@@ -449,11 +452,11 @@ public class FemurCreateCharacter : MonoBehaviour {
 	
 	private void Ball()
 	{
-		// The position below is set in world space; the later reparent to hips keeps that world
-		// placement.
+		// The position below is set relative to the character's root; the later reparent to hips
+		// keeps that placement.
 		part["ball"].parent = transform.root;
 		
-		part["ball"].transform.position = new Vector3(0, 0.28f, 0);
+		part["ball"].transform.localPosition = new Vector3(0, 0.28f, 0);
 		// A primitive sphere is 1 unit across, so a scale of 0.4 gives a ball 0.4 units wide with
 		// a 0.2 radius.
 		part["ball"].transform.localScale = new Vector3(0.4f, 0.4f, 0.4f);

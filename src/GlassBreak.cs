@@ -26,7 +26,7 @@ public class GlassBreak : MonoBehaviour {
 	void OnCollisionEnter(Collision collision) {
 		
 		// Only a body whose root is named boneloaf breaks the glass.
-		if(collision.rigidbody.transform.root.name == "boneloaf"){
+		if(collision.transform.root.name == "boneloaf"){
  			collider.enabled = false;
 			transform.renderer.enabled = false;
 			particleEffectA.Play();

@@ -262,4 +262,11 @@ public class Grab : MonoBehaviour {
 			}
 		}
 	}
+
+	/// <summary>
+	/// A grip that snaps lets go, so the hand stops climbing and can grip again.
+	/// </summary>
+	void OnJointBreak (float breakForce) {
+		holdingSomething = false;
+	}
 }

@@ -6,7 +6,7 @@ public class Grass : MonoBehaviour {
     void Start () {
         // Moving the centre of mass one unit along the blade's up axis makes the top heavy, so
         // forces tip the blade over rather than sliding it.
-        rigidbody.centerOfMass = transform.up;
+        rigidbody.centerOfMass = Vector3.up;
     }
 	
 	// Update is called once per frame

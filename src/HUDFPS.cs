@@ -30,13 +30,13 @@ public class HUDFPS : MonoBehaviour {
 			if ( Input.GetKeyDown( KeyCode.F1 ))
 				guiText.enabled = !guiText.enabled;
 		
-			// Frames are counted only while the readout is shown, so hiding it pauses the
-			// interval.
-			if ( guiText.enabled == true )
+			// Frames are counted only while the readout is shown and time runs, so hiding it or
+			// stopping time pauses the interval.
+			if ( guiText.enabled == true && Time.deltaTime > 0 )
 			{
 				timeleft -= Time.deltaTime;
 				// Sums per-frame rates scaled by timeScale. For example, 30 frames at 1/60 s with
-				// timeScale 1 give 1800, which averages to 60; a timeScale of 0 reads 0.
+				// timeScale 1 give 1800, which averages to 60.
 				accum += Time.timeScale/Time.deltaTime;
 				++frames;	
 			

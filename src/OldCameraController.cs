@@ -38,10 +38,10 @@ public class OldCameraController : MonoBehaviour {
 	}
  
 	/// <summary>
-	/// R reloads the level and Escape loads "Menu" from any frame.
+	/// R reloads the level once per press and Escape loads "Menu" from any frame.
 	/// </summary>
 	void Update () {
-		if (Input.GetKey(KeyCode.R)){
+		if (Input.GetKeyDown(KeyCode.R)){
 			Application.LoadLevel(Application.loadedLevel);
 		}
 		if (Input.GetKey(KeyCode.Escape)){
@@ -91,11 +91,11 @@ public class OldCameraController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Zoom is torso distance from the centre divided by 6, floored at 0.5; e.g. 4.5 units gives
-	/// 0.75. It updates only when a player is farther than the one before in the list.
+	/// Zoom is the farthest torso distance from the centre divided by 6, floored at 0.5; e.g. 4.5
+	/// units gives 0.75.
 	/// </summary>
 	void GetPlayerDistance () {
-		float lastDistance = Mathf.Infinity;
+		float lastDistance = 0;
 		if (players.Length > 1){
 			for (int i = 0; i < players.Length; i++){
 				float dist = Vector3.Distance(playerController[i].torsoUpper.position, targetPosition);
@@ -104,8 +104,8 @@ public class OldCameraController : MonoBehaviour {
 					if (zoom < 0.5f){
 						zoom = 0.5f;
 					}
+					lastDistance = dist;
 				}
-				lastDistance = dist;
 			}
 		}
 		else {

@@ -245,8 +245,8 @@ public class PlayerController : MonoBehaviour {
 					}
 
 					// startJump is consumed by FixedUpdate, which applies the impulse once
-					// whichever frame rate Update runs at.
-					if (InControl.InputManager.Devices[playerNumber].Action1.WasPressed) {
+					// whichever frame rate Update runs at; until then each Update keeps the jump.
+					if (InControl.InputManager.Devices[playerNumber].Action1.WasPressed || startJump) {
 						startJump = true;
 						if (playerState == state.standing) {
 							playerState = state.standingJump;

@@ -30,6 +30,7 @@ public class SceneManager : MonoBehaviour {
 		// one's scores are kept.
 		if (sceneManagers.Length > 1) {
 			Destroy(this.gameObject);
+			return;
 		}
 		
 		string level = Application.loadedLevelName;
@@ -69,11 +70,14 @@ public class SceneManager : MonoBehaviour {
 					
 					int deadPlayers = 0;
 					int winningPlayer = 0;
-					// The loop starts fades on every pass; the one set last is the final word on
-					// whether the match ends or restarts.
+					// The loop counts the dead players; on its last pass it decides whether the
+					// match ends or restarts.
 					for (int i = 0; i < totalPlayers; i++) {
 						if (score [i] <= 0) {
 							deadPlayers++;
+						}
+						if (i < totalPlayers-1) {
+							continue;
 						}
 						
 						if (deadPlayers == totalPlayers-1) {

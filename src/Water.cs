@@ -9,6 +9,8 @@ public class Water : MonoBehaviour
 
     void FixedUpdate()
     {
+        // A body destroyed inside sends no exit, so it is dropped here.
+        targetsInArea.RemoveAll(target => !target);
         foreach (GameObject target in targetsInArea)
         {
             // An impulse every physics step acts as a steady current, scaled by the fixed timestep

@@ -9,6 +9,12 @@ public class Wind : MonoBehaviour
     public float triggerDelay;
 
     private float timer;
+    private Vector3 gravity;
+
+    void Awake()
+    {
+        gravity = Physics.gravity;
+    }
 
     void Update()
     {
@@ -28,5 +34,11 @@ public class Wind : MonoBehaviour
     void OnTriggerStay(Collider collider)
     {
 
+    }
+
+    // Gravity is global, so the level's own comes back when the wind goes.
+    void OnDestroy()
+    {
+        Physics.gravity = gravity;
     }
 }

@@ -10,6 +10,7 @@ public float timer = 5.0f;
     	timer -= Time.deltaTime;
     	if(timer <= 0){
     		Explode();
+    		Destroy(gameObject);
     	}
     }
 

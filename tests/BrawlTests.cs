@@ -44,6 +44,9 @@ public class BrawlTests
 		Assert.True(fighter.inWater);
 		Play.Do("move Player 0 -2 0 0", "run 2");
 		Assert.False(fighter.inWater);
+		// Two frames to a physics step: the jump waits for the step.
+		Play.Start("Brawl", "fps 100", "run 3", "button A_1 1", "run 3");
+		Assert.True(Fighter("Player 0").torsoUpper.rigidbody.velocity.y > 400);
 	}
 
 	[Fact]
@@ -118,6 +121,8 @@ public class BrawlTests
 		OldCameraController camera = Play.Get<OldCameraController>("Main Camera");
 		Assert.Equal(2f, camera.targetPosition.x, 3);
 		Assert.Equal(4f / 6, camera.zoom, 3);
+		Play.Do("move Player 0 -20 0 0", "move Player 1 4 0 0", "move Player 2 1 0 0", "run 1");
+		Assert.Equal(15f / 6, camera.zoom, 3);
 		Play.Do("move Player 0 9 0 0", "move Player 1 10 0 0", "move Player 2 11 0 0", "run 200");
 		Assert.Equal(new Vector3(0, 3, -5), camera.offset);
 		Play.Do("press r", "run 1");
@@ -133,6 +138,8 @@ public class BrawlTests
 		CameraController camera = Play.Get<CameraController>("Main Camera");
 		Assert.Equal(2f, camera.targetPosition.x, 3);
 		Assert.Equal(0.6f, camera.zoom, 3);
+		Play.Do("move Player 0 -20 0 0", "move Player 1 4 0 0", "move Player 2 1 0 0", "run 1");
+		Assert.Equal(1.5f, camera.zoom, 3);
 		Play.Do("press escape", "run 1");
 		Assert.True(Engine.Quitting);
 	}

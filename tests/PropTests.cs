@@ -52,6 +52,8 @@ public class PropTests
 		Play.Do("move Crate -5 0.5 3", "run 5");
 		Assert.Equal(5f, Velocity("Crate").x, 3);
 		Assert.Empty(Play.Get<Water>("Water").targetsInArea);
+		Play.Do("move Player 1/leftHand -12 0.5 -8", "run 2", "move Player 1/chest 12 1 8", "run 2");
+		Assert.DoesNotContain("(Water.FixedUpdate)", Play.Output);
 	}
 
 	[Fact]
@@ -71,6 +73,8 @@ public class PropTests
 		Assert.True(blade.rigidbody.angularVelocity.x < 0);
 		Play.Do("move Dummy -2 1.4 1.5", "move Grass 13 0.5 -4", "run 1", "move Post 13 0.5 -3.85", "run 2");
 		Assert.True(blade.rigidbody.angularVelocity.x > 0);
+		Play.Do("press escape", "run 1");
+		Assert.Equal(new Vector3(0, -9.81f, 0), Physics.gravity);
 	}
 
 	[Fact]
@@ -117,6 +121,9 @@ public class PropTests
 		Assert.True(Velocity("Barrel").x > 0);
 		Assert.True(Velocity("Barrel").y > 0);
 		Assert.Equal(Vector3.zero, Velocity("Far Barrel"));
+		Vector3 pushed = Velocity("Barrel");
+		Play.Do("run 10");
+		Assert.Equal(pushed, Velocity("Barrel"));
 	}
 
 	[Fact]

@@ -210,6 +210,7 @@ public class StoryTests
 		Assert.Equal("Ignore", identity.part["ball"].tag);
 		Assert.Equal(5, identity.part["ball"].gameObject.layer);
 		Assert.True(identity.part["ball"].rigidbody.freezeRotation);
+		Assert.True(Vector3.Distance(model.transform.position + new Vector3(0, 0.28f, 0), identity.part["ball"].position) < 0.001f);
 	}
 
 	[Fact]
@@ -231,10 +232,14 @@ public class StoryTests
 		FemurCameraController camera = Play.Get<FemurCameraController>("Main Camera");
 		Vector3 chests = (Play.Find("Player 1/chest").transform.position + Play.Find("Player 2/chest").transform.position) / 2;
 		Assert.True(Vector3.Distance(chests, camera.targetPosition) < 0.001f);
-		Assert.True(Vector3.Distance(chests + camera.offset, camera.transform.position) < 0.05f);
-		Play.Do("move Player 1 -1 0 -10", "move Player 2 1 0 -10", "run 250");
+		Assert.Equal(0.6f, camera.zoom, 3);
+		Assert.True(Vector3.Distance(chests + camera.offset * 0.6f, camera.transform.position) < 0.05f);
+		Play.Do("move Player 1 -1 0 -10", "move Player 2 1 0 -10");
+		for (int i = 0; i < 250 && camera.offset.y != 3; i++) Play.Do("run 1");
 		Assert.Equal(new Vector3(0, 3, -5), camera.offset);
 		Assert.Equal(2f, camera.zoom);
+		Play.Do("move Player 1 -8 0 -10", "move Player 2 8 0 -10", "run 1");
+		Assert.Equal(0.8f, camera.zoom, 2);
 	}
 
 	[Fact]

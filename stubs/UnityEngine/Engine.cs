@@ -33,6 +33,7 @@ namespace UnityEngine
 	{
 		public static int loadedLevel { get; internal set; } = -1;
 		public static string loadedLevelName { get; internal set; } = "";
+		public static bool isPlaying { get { return true; } }
 
 		public static void LoadLevel(string name)
 		{
@@ -344,12 +345,16 @@ namespace UnityEngine
 			if (obj) destroys.Add((obj, Time.time + delay));
 		}
 
-		static void DestroyNow(Object obj)
+		internal static void DestroyNow(Object obj)
 		{
 			if (obj.destroyed) return;
 			obj.destroyed = true;
+			if (obj is MonoBehaviour b && b.awoken) Send(b, "OnDestroy", null, false);
 			if (obj is GameObject go) {
-				foreach (Component c in go.components) c.destroyed = true;
+				foreach (Component c in go.components) {
+					c.destroyed = true;
+					if (c is MonoBehaviour cb && cb.awoken) Send(cb, "OnDestroy", null, false);
+				}
 				foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
 				if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
 				objects.Remove(go);
