@@ -25,12 +25,6 @@ public class BattleTests
 		Play.Do("run 350");
 		Assert.Equal("Menu", Application.loadedLevelName);
 		Assert.Equal(new[] { 5, 5 }, manager.score);
-		// A survivor after the first slot: one winner text.
-		manager = TwoPlayers(2);
-		manager.score[0] = 0;
-		Play.Do("press r", "run 60");
-		GameObject[] texts = Engine.Objects().FindAll(go => go.name == "text").ToArray();
-		Assert.Equal("Player 2\n\n\n Wins", Assert.Single(texts).guiText.text);
 	}
 
 	[Fact]

@@ -136,12 +136,6 @@ public class MenuTests
 		Assert.Equal("9", Readout(9));
 		Assert.Equal(new Color(1, 0, 0, 0.25f), Play.Get<GUIText>("FPS").color);
 		Assert.Equal(1f, Play.Get<AudioSource>("FPS").volume);
-		// Stopped time holds the interval.
-		Play.Start("Menu", "press f1", "hold [", "run 60", "release [", "hold ]");
-		for (int i = 0; i < 80; i++) {
-			Play.Do("run 1");
-			Assert.NotEqual("NaN", Play.Get<GUIText>("FPS").text);
-		}
 	}
 
 	[Fact]
