@@ -44,10 +44,10 @@ public class CharacterPlayer : MonoBehaviour {
 				// right is forward rotated 90 degrees clockwise seen from above.
 				Vector3 right = new Vector3(forward.z, 0, -forward.x);
 	
-				float v = InputManager.Devices[charID.player].LeftStickX;
-				float h = InputManager.Devices[charID.player].LeftStickY;
+				float h = InputManager.Devices[charID.player].LeftStickX;
+				float v = InputManager.Devices[charID.player].LeftStickY;
 		
-				direction = v * right + h * forward;
+				direction = h * right + v * forward;
 				// Diagonal stick input can reach a length of about 1.41; clamping keeps the speed
 				// at most 1.
 				if(direction.sqrMagnitude > 1f)

@@ -264,9 +264,9 @@ public class Player : MonoBehaviour {
 			// camera.
 			Vector3 right = new Vector3(forward.z, 0, -forward.x);
 			
-			float v = InControl.InputManager.Devices [player].Direction.x;
-			float h = InControl.InputManager.Devices [player].Direction.y;
-			direction = v * right + h * forward;
+			float h = InControl.InputManager.Devices [player].Direction.x;
+			float v = InControl.InputManager.Devices [player].Direction.y;
+			direction = h * right + v * forward;
 			
 			// Diagonal input is capped at length 1 so it is no faster than straight input.
 			if (direction.sqrMagnitude > 1) {

@@ -200,12 +200,10 @@ public class PlayerController : MonoBehaviour {
 				// plane.
 				Vector3 v3_Right = new Vector3(v3_Forward.z, 0, -v3_Forward.x);
 
-				// The variable names are swapped relative to the stick axes: v holds X and h holds
-				// Y, which is why v scales right and h scales forward.
-				float v = (float)InControl.InputManager.Devices[playerNumber].LeftStickX;
-				float h = (float)InControl.InputManager.Devices[playerNumber].LeftStickY;
+				float h = InControl.InputManager.Devices[playerNumber].LeftStickX;
+				float v = InControl.InputManager.Devices[playerNumber].LeftStickY;
 
-				direction = v * v3_Right + h * v3_Forward;
+				direction = h * v3_Right + v * v3_Forward;
 				// Only vectors longer than 1 are clamped, so diagonals are no faster than straight
 				// input while small tilts keep their size.
 				if (direction.sqrMagnitude > 1f) {
@@ -222,10 +220,10 @@ public class PlayerController : MonoBehaviour {
 
 					// Standing needs both axes inside the dead zone; a tilt of 0.5 or more on
 					// either axis counts as running.
-					if ((float)InControl.InputManager.Devices[playerNumber].LeftStickX < movementThreshold &&
-					    (float)InControl.InputManager.Devices[playerNumber].LeftStickX > -movementThreshold &&
-					    (float)InControl.InputManager.Devices[playerNumber].LeftStickY < movementThreshold &&
-					    (float)InControl.InputManager.Devices[playerNumber].LeftStickY > -movementThreshold) {
+					if (InControl.InputManager.Devices[playerNumber].LeftStickX < movementThreshold &&
+					    InControl.InputManager.Devices[playerNumber].LeftStickX > -movementThreshold &&
+					    InControl.InputManager.Devices[playerNumber].LeftStickY < movementThreshold &&
+					    InControl.InputManager.Devices[playerNumber].LeftStickY > -movementThreshold) {
 
 						// The walk cycle restarts on a random leg with the legs three steps apart,
 						// half of the six step cycle, so they always move out of phase.
@@ -361,8 +359,8 @@ public class PlayerController : MonoBehaviour {
 
 			// Air steering needs a stick that is not exactly zero, unlike the dead zone used on
 			// the ground.
-			if ((float)InControl.InputManager.Devices[playerNumber].LeftStickX != 0f ||
-			    (float)InControl.InputManager.Devices[playerNumber].LeftStickY != 0f) {
+			if (InControl.InputManager.Devices[playerNumber].LeftStickX != 0f ||
+			    InControl.InputManager.Devices[playerNumber].LeftStickY != 0f) {
 				torsoUpper.rigidbody.AddForce(direction * 5f, ForceMode.VelocityChange);
 			}
 			break;
@@ -399,8 +397,8 @@ public class PlayerController : MonoBehaviour {
 
 			break;
 		case state.falling:
-			if ((float)InControl.InputManager.Devices[playerNumber].LeftStickX != 0f ||
-			    (float)InControl.InputManager.Devices[playerNumber].LeftStickY != 0f) {
+			if (InControl.InputManager.Devices[playerNumber].LeftStickX != 0f ||
+			    InControl.InputManager.Devices[playerNumber].LeftStickY != 0f) {
 				poseController.PointAtVector(head, direction / 2);
 				torsoUpper.rigidbody.AddForce(direction * 5f, ForceMode.VelocityChange);
 			}
