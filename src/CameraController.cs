@@ -92,15 +92,15 @@ public class CameraController : MonoBehaviour {
 	}
 	
 	void GetPlayerDistance(){
-		float d = 0;
+		float farthestDistance = 0;
 		
 		for(int i = 0; i < players.Length; i++){
 		
-			float dd = Vector3.Distance(playerScript[i].torsoUpper.position, targetPosition);
+			float distance = Vector3.Distance(playerScript[i].torsoUpper.position, targetPosition);
 			
-			if(dd > d)
-				{zoom = dd / 10;
-					d = dd;
+			if(distance > farthestDistance)
+				{zoom = distance / 10;
+					farthestDistance = distance;
 					if(zoom < 0.6f)
 					zoom = 0.6f;
 				}

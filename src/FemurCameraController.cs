@@ -90,21 +90,20 @@ public class FemurCameraController : MonoBehaviour {
 
 	private void GetPlayerDistance()
 	{
-		float lowestDistance = 0;
+		float farthestDistance = 0;
 		for(int i = 0; i < players.Length; i++)
 		{
 			float distance = Vector3.Distance(charID[i].part["chest"].position, targetPosition);
 			
-			// lowestDistance holds the farthest distance so far, so zoom follows the farthest
-			// player from the centre; the floor is 0.6.
-			if(distance > lowestDistance)
+			// Zoom follows the farthest player from the centre; the floor is 0.6.
+			if(distance > farthestDistance)
 			{
 				zoom = distance / 10f;
 				if(zoom < 0.6f)
 				{
 					zoom = 0.6f;
 				}
-				lowestDistance = distance;
+				farthestDistance = distance;
 			}
 		}
 	}

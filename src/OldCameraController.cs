@@ -95,16 +95,16 @@ public class OldCameraController : MonoBehaviour {
 	/// units gives 0.75.
 	/// </summary>
 	void GetPlayerDistance () {
-		float lastDistance = 0;
+		float farthestDistance = 0;
 		if (players.Length > 1){
 			for (int i = 0; i < players.Length; i++){
 				float dist = Vector3.Distance(playerController[i].torsoUpper.position, targetPosition);
-				if (dist > lastDistance){
+				if (dist > farthestDistance){
 					zoom = dist / 6;
 					if (zoom < 0.5f){
 						zoom = 0.5f;
 					}
-					lastDistance = dist;
+					farthestDistance = dist;
 				}
 			}
 		}
