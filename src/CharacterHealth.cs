@@ -104,9 +104,6 @@ public class CharacterHealth : MonoBehaviour
             {
                 stunnedTimer = damage / 10;
             }
-            else
-            {
-            }
 
             health -= damage;
 

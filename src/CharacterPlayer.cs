@@ -70,7 +70,7 @@ public class CharacterPlayer : MonoBehaviour {
 				}
 
 				//ducking
-				if(InputManager.Devices[charID.player].Action3) //B button
+				if(InputManager.Devices[charID.player].Action3) //X button
 				{
 					switch(charPhysics.state)
 					{
@@ -151,7 +151,7 @@ public class CharacterPlayer : MonoBehaviour {
 			{
 				if(leftGrabTimer <= 0.2f)
 				{
-					charPhysics.leftPunch = true;;
+					charPhysics.leftPunch = true;
 				}
 				charPhysics.leftGrab = false;
 				leftGrabTimer = 0f;

@@ -138,7 +138,7 @@ public class FemurCreateCharacter : MonoBehaviour {
 		
 		if(part.name == "ball")
 		{
-			var collider = part.gameObject.AddComponent<SphereCollider>();
+			part.gameObject.AddComponent<SphereCollider>();
 		}
 		else
 		{

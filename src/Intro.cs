@@ -8,7 +8,7 @@ public class Intro : MonoBehaviour {
 	void Start()
 	{
 		renderer.enabled = false;
-		renderer.material.mainTexture = movTexture as MovieTexture;
+		renderer.material.mainTexture = movTexture;
 		movTexture.Play();
 		renderer.enabled = true;
 		

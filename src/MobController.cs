@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using System.Collections.Generic;
 
 /// <summary>
 /// Physics-driven ragdoll mob. Update runs health, state transitions and joint-force recovery each
@@ -76,11 +75,6 @@ public class MobController : MonoBehaviour {
     private int rightLimbPosition = 3;
 
     private float deadTimer = 0f;
-
-    /// <summary>
-    /// Declared static, so it would be shared by every mob.
-    /// </summary>
-    private static Dictionary<string, int> bn;
 
     void Awake() {
         poseController = new PoseController();
